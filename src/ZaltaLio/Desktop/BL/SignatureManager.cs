@@ -1,0 +1,339 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using ZaltaLio.Desktop.Utils;
+using ZaltaLio.Desktop.DTO;
+using ZaltaLio.Desktop.Model;
+using NLog;
+
+namespace ZaltaLio.Desktop.BL
+{
+    /// <summary>
+    /// Runs one sync pass: reads service settings into the registry, then installs, replaces or
+    /// removes signature and banner files for the user's address.
+    /// </summary>
+    public class SignatureManager
+    {
+        // Logger
+        private static Logger logger = LogManager.GetCurrentClassLogger();
+
+        // Mail
+        private string _mail;
+
+        // Application data folder
+        public string AppData { get; set; }
+
+        // App parameters
+        private ApplicationParameters appParam = new ApplicationParameters();
+
+        // Management tools
+        private FileManager fileManager = new FileManager();
+        private WebRequestManager webRequestManager = new WebRequestManager();
+        private InstallerManager installerManager = new InstallerManager();
+
+        #region Constructor
+
+        public SignatureManager()
+        {
+            // Roaming application data folder of the current user; settable so callers can point
+            // it elsewhere.
+            AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        }
+        #endregion Constructor
+
+        /// <summary>
+        /// Manages the signature.
+        /// </summary>
+        internal async Task ManageSignature(IProgress<int> progress)
+        {
+            // Every failure below is caught here, so the caller's task never faults; the progress
+            // bar is always driven to 100.
+            try
+            {
+                // An empty message is logged first, likely clearing any earlier status shown to
+                // the user.
+                Helper.WriteLogMessage("");
+
+                // Pr0gress
+                ProgressSleep(progress, 0, 20);
+
+                // Api key check
+                if (string.IsNullOrEmpty(Helper.GetApiKey()))
+                {
+                    Helper.WriteLogMessage("Clé de sécurité non définie !");
+
+                    // bool.Parse throws if the diagnostic value is missing or not "true"/"false";
+                    // that exception lands in the outer catch.
+                    if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                    {
+                        // _mail is still unset at this point, so the report carries no address.
+                        await webRequestManager.PostLog(new Exception("Clé de sécurité non définie !"), _mail);
+                    }
+
+                    // Pr0gress
+                    ProgressSleep(progress, 81, 100);
+                    return;
+                }
+
+                // Update ZaltaLio installation parameters
+                ClientResultDTO bmmParams = await SetZaltaLioParameters();
+
+                // User is authorized to use service ?
+                if (bmmParams.AppParams != null)
+                {
+                    // Mail address registered ?
+                    _mail = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_EMAIL);
+                    // The service settings were already fetched before this check, using the
+                    // address field as it stood.
+                    if (string.IsNullOrEmpty(_mail))
+                    {
+                        Helper.WriteLogMessage("Adresse eMail vide !");
+
+                        if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                        {
+                            await webRequestManager.PostLog(new Exception("Adresse eMail vide !"), _mail);
+                        }
+
+                        // Pr0gress
+                        ProgressSleep(progress, 81, 100);
+                        return;
+                    }
+
+                    // Set mandatory keys (autoupdate and tenantId) 
+                    Helper.SetMandatoryKeys();
+
+                    // Pr0gress
+                    ProgressSleep(progress, 21, 40);
+
+                    // Get signature from service
+                    ClientResultDTO zaltaLioData = await webRequestManager.GetBoostBannerSignature(_mail, bmmParams.AppParams.First(x => x.ParamName.Equals("endpoint")).ParamValue);
+
+                    // Any global signature for this user ?
+                    if (zaltaLioData.Signatures.Count() == 0)
+                    {
+                        Helper.WriteLogMessage("Pas de signature affectée");
+
+                        // Strict behavior = delete signature
+                        if (bmmParams.AppParams.Where(c => c.ParamName == "strictbehavior").FirstOrDefault().ParamValue == "true")
+                        {
+                            fileManager.DeleteBanners();
+                            fileManager.ManageLocalSignatures(null, Constants.REGISTRY_SIGNATURES_LIST);
+                            fileManager.ManageLocalSignatures(null, Constants.REGISTRY_SIGNATURES_LIGHT_LIST);
+                        }
+
+                        if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                        {
+                            await webRequestManager.PostLog(new Exception("Pas de signature affectée"), _mail);
+                        }
+
+                        // Pr0gress
+                        ProgressSleep(progress, 81, 100);
+                        return;
+                    }
+
+                    // Pr0gress
+                    ProgressSleep(progress, 41, 60);
+
+                    // Banner mode replaces the signature step: when "banner" is true only banners
+                    // are written and the method returns.
+                    if (bmmParams.AppParams.Exists(p => p.ParamName.ToLower().Equals("banner")))
+                    {
+                        // Convert.ToBoolean throws on text other than "true"/"false" (any case)
+                        // and yields false for null.
+                        if (Convert.ToBoolean(bmmParams.AppParams.Where(p => p.ParamName.ToLower().Equals("banner")).FirstOrDefault().ParamValue))
+                        {
+                            // Pr0gress
+                            ProgressSleep(progress, 61, 80);
+
+                            fileManager.DeleteBanners();
+                            // Always true here, since an empty list returned earlier; only the
+                            // first signature's template feeds the banner.
+                            if (zaltaLioData.Signatures.Count() > 0)
+                            {
+                                fileManager.ReplaceBanners(zaltaLioData.Signatures[0].Template, appParam.copyResponse);
+                            }
+
+                            // Pr0gress
+                            ProgressSleep(progress, 81, 100);
+                            return;
+                        }
+                    }
+                    // Replace signature
+                    ProgressSleep(progress, 61, 80);
+
+                    fileManager.ReplaceSignature(progress, zaltaLioData, appParam.copyResponse);
+                }
+                else
+                {
+                    // A null parameter list means the service refused this user.
+                    Helper.WriteLogMessage("Erreur de sécurité");
+                }
+
+                // Pr0gress
+                ProgressSleep(progress, 81, 100);
+            }
+            catch (Exception ex)
+            {
+                // The general error is logged only when no "Error" value is already stored, so a
+                // more specific message is kept.
+                if (string.IsNullOrEmpty(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, "Error")))
+                {
+                    Helper.WriteLogMessage("Erreur générale");
+                }
+
+                if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                {
+                    await webRequestManager.PostLog(ex, _mail);
+                }
+
+                // Pr0gress
+                ProgressSleep(progress, 81, 100);
+            }
+        }
+
+        /// <summary>
+        /// Sets ZaltaLio parameters.
+        /// </summary>
+        private async Task<ClientResultDTO> SetZaltaLioParameters()
+        {
+            // Stays null when the request throws; ManageSignature then fails on AppParams and
+            // reaches its catch.
+            ClientResultDTO infos = null;
+
+            try
+            {
+                // Get data from service
+                infos = await webRequestManager.GetZaltaLioParameters(_mail);
+
+                // Set application parameters
+                SetAppParameters(infos);
+
+                // Check for update
+                if (appParam.forceUpdate)
+                {
+                    // For all users
+                    if (appParam.userList == null)
+                    {
+                        // A null user list means the forced update applies to everyone.
+                        installerManager.DownloadAndInstallSync();
+                    }
+                    // For specific users
+                    else
+                    {
+                        // Substring match on the raw parameter text, so one address inside another
+                        // also matches.
+                        if (appParam.userList.Contains(_mail))
+                        {
+                            installerManager.DownloadAndInstallSync();
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            // Errors from the request, parameter parsing or the installer are swallowed here.
+            return infos;
+        }
+
+        /// <summary>
+        /// ProgressBar sleep
+        /// </summary>
+        private void ProgressSleep(IProgress<int> progress, int i, int y)
+        {
+            // Reports every step from i to y inclusive, 10 ms apart; 0 to 20 blocks the calling
+            // thread for about 210 ms.
+            for (; i <= y; i++)
+            {
+                progress.Report(i);
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Applies the application parameters received from the service.
+        /// </summary>
+        private void SetAppParameters(ClientResultDTO bmmInfos)
+        {
+            // Without a "forcedbregistryupdate" parameter the registry is updated by default.
+            bool updateRegistry = true;
+            var fucf = bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault();
+            if (fucf != null)
+            {
+                updateRegistry = Convert.ToBoolean(bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault().ParamValue);
+            }
+            if (updateRegistry)
+            {
+                foreach (ParamDTO param in bmmInfos.AppParams)
+                {
+                    switch (param.ParamName)
+                    {
+                        // Autoupdate
+                        case Constants.PARAM_AUTOUPDATE:
+                            // The raw text is stored, so the auto-updater reads exactly what the
+                            // service sent.
+                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_CHECKFORUPDATE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
+                            if (Convert.ToBoolean(param.ParamValue))
+                            {
+                                try
+                                {
+                                    if (!string.IsNullOrEmpty(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_LASTCHECKTIME)))
+                                    {
+                                        // A last check older than five minutes is reset to a past
+                                        // date and the skipped version cleared, so the next
+                                        // auto-update check runs at once.
+                                        if (Convert.ToDateTime(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_LASTCHECKTIME)) < DateTime.Now.AddMinutes(-5))
+                                        {
+                                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_LASTCHECKTIME, "01/01/2020 00:00:00", Microsoft.Win32.RegistryValueKind.String);
+                                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_SKIPTHISVERSION, string.Empty, Microsoft.Win32.RegistryValueKind.String);
+                                        }
+                                    }
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
+                            break;
+                        // TTL
+                        case Constants.PARAM_TTL:
+                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_TTL, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
+                            break;
+                        // Diagnostic mode
+                        case Constants.PARAM_DIGNOSTICMODE:
+                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
+                            break;
+                        // Mode
+                        case Constants.PARAM_MODE:
+                            // The key name comes from PARAM_MODE ("mode"), not REGISTRY_MODE
+                            // ("Mode"); registry value names ignore case, so both hit the same
+                            // value.
+                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.PARAM_MODE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
+                            break;
+                        // Force update
+                        case Constants.PARAM_FORCEUPDATE:
+                            // forceUpdate, copyResponse and userList are only set here, so with
+                            // registry updates off they keep their defaults.
+                            appParam.forceUpdate = Convert.ToBoolean(param.ParamValue);
+                            break;
+                        // Reponse copie
+                        case Constants.PARAM_COPYRESPONSE:
+                            appParam.copyResponse = Convert.ToBoolean(param.ParamValue);
+                            break;
+                        // Forcer les utilisateurs
+                        case Constants.PARAM_FORCEUSER:
+                            // Blank or whitespace text resets to null, which means all users.
+                            appParam.userList = null;
+                            if (!string.IsNullOrWhiteSpace(param.ParamValue))
+                            {
+                                appParam.userList = param.ParamValue;
+                            }
+                            break;
+                    }
+                }
+            }
+            // Stockage de la date de synchro
+            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_SYNCED, DateTime.Now.ToString(), Microsoft.Win32.RegistryValueKind.String);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using ZaltaLio.Desktop.Utils;
+using ZaltaLio.Desktop.ViewModel;
+using System;
+using System.Windows.Controls;
+
+namespace ZaltaLio.Desktop.UC
+{
+    /// <summary>
+    /// Logique d'interaction pour UpdateClient.xaml
+    /// </summary>
+    public partial class UpdateClient : UserControl
+    {
+        /// <summary>
+        /// The view model gives access to the window for resizing.
+        /// </summary>
+        private SharedViewModel _viewModel { get; set; }
+
+        public UpdateClient(SharedViewModel sharedViewModel)
+        {
+            InitializeComponent();
+            _viewModel = sharedViewModel;
+            // The handler stays attached to the window after this control is left, so every
+            // instance built keeps resizing the window on each activation.
+            _viewModel.View.WindowActivated += Window_Activated;
+        }
+
+        private void Window_Activated(object sender, EventArgs e)
+        {
+            // The update prompt needs a 430-pixel-high window; the height is set again on every
+            // activation.
+            _viewModel.View.SetHeight(430);
+        }
+    }
+}

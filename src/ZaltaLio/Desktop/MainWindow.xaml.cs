@@ -50,8 +50,9 @@ namespace ZaltaLio.Desktop
         private void Minimize_Click(object sender, RoutedEventArgs e)
         {
             logger.Info("Réduction de la fenêtre");
-            // Closes the window rather than minimizing it, whatever the handler name says.
-            this.Close();
+            // Hides the window: the program, its periodic sync and its update loop go on, and the
+            // notification-area icon or the update toast shows it again.
+            this.Hide();
         }
 
         private void BtDebug_Click(object sender, RoutedEventArgs e)

@@ -16,9 +16,15 @@ namespace ZaltaLio.Desktop.BL
 
         public string AppData { get; set; }
 
+        /// <summary>
+        /// The versions address; Sparkle sets it to the one it was given.
+        /// </summary>
+        public string VersionsUrl { get; set; }
+
         public InstallerManager()
         {
             AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            VersionsUrl = Utils.Helper.GetServiceUrl() + Utils.Constants.ENDPOINT_VERSION;
         }
 
         /// <summary>
@@ -101,7 +107,7 @@ namespace ZaltaLio.Desktop.BL
             var versions = new List<VersionDTO>();
             var result = new VersionDTO();
 
-            var request = (HttpWebRequest)WebRequest.Create("https://service.banner-hub.example/addins/versions/");
+            var request = (HttpWebRequest)WebRequest.Create(VersionsUrl);
             request.Method = "GET";
             request.ContentType = "application/json";
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ZaltaLio.Desktop.Utils;
@@ -62,9 +63,8 @@ namespace ZaltaLio.Desktop.BL
                 {
                     Helper.WriteLogMessage("Clé de sécurité non définie !");
 
-                    // bool.Parse throws if the diagnostic value is missing or not "true"/"false";
-                    // that exception lands in the outer catch.
-                    if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                    // A missing or unreadable diagnostic value counts as false.
+                    if (Helper.GetDiagnosticMode())
                     {
                         // _mail is still unset at this point, so the report carries no address.
                         await webRequestManager.PostLog(new Exception("Clé de sécurité non définie !"), _mail);
@@ -75,6 +75,10 @@ namespace ZaltaLio.Desktop.BL
                     return;
                 }
 
+                // The address is read first, so the parameters request and the forced update for
+                // listed users both see it.
+                _mail = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_EMAIL);
+
                 // Update ZaltaLio installation parameters
                 ClientResultDTO bmmParams = await SetZaltaLioParameters();
 
@@ -82,14 +86,11 @@ namespace ZaltaLio.Desktop.BL
                 if (bmmParams.AppParams != null)
                 {
                     // Mail address registered ?
-                    _mail = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_EMAIL);
-                    // The service settings were already fetched before this check, using the
-                    // address field as it stood.
                     if (string.IsNullOrEmpty(_mail))
                     {
                         Helper.WriteLogMessage("Adresse eMail vide !");
 
-                        if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                        if (Helper.GetDiagnosticMode())
                         {
                             await webRequestManager.PostLog(new Exception("Adresse eMail vide !"), _mail);
                         }
@@ -117,11 +118,11 @@ namespace ZaltaLio.Desktop.BL
                         if (bmmParams.AppParams.Where(c => c.ParamName == "strictbehavior").FirstOrDefault().ParamValue == "true")
                         {
                             fileManager.DeleteBanners();
-                            fileManager.ManageLocalSignatures(null, Constants.REGISTRY_SIGNATURES_LIST);
-                            fileManager.ManageLocalSignatures(null, Constants.REGISTRY_SIGNATURES_LIGHT_LIST);
+                            fileManager.ManageLocalSignatures(new List<string>(), Constants.REGISTRY_SIGNATURES_LIST);
+                            fileManager.ManageLocalSignatures(new List<string>(), Constants.REGISTRY_SIGNATURES_LIGHT_LIST);
                         }
 
-                        if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                        if (Helper.GetDiagnosticMode())
                         {
                             await webRequestManager.PostLog(new Exception("Pas de signature affectée"), _mail);
                         }
@@ -181,7 +182,7 @@ namespace ZaltaLio.Desktop.BL
                     Helper.WriteLogMessage("Erreur générale");
                 }
 
-                if (bool.Parse(RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE)))
+                if (Helper.GetDiagnosticMode())
                 {
                     await webRequestManager.PostLog(ex, _mail);
                 }
@@ -305,10 +306,7 @@ namespace ZaltaLio.Desktop.BL
                             break;
                         // Mode
                         case Constants.PARAM_MODE:
-                            // The key name comes from PARAM_MODE ("mode"), not REGISTRY_MODE
-                            // ("Mode"); registry value names ignore case, so both hit the same
-                            // value.
-                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.PARAM_MODE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
+                            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_MODE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
                             break;
                         // Force update
                         case Constants.PARAM_FORCEUPDATE:

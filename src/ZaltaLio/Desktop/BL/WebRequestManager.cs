@@ -45,12 +45,12 @@ namespace ZaltaLio.Desktop.BL
                 {
 
                     httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
-                    string uri = "https://service.banner-hub.example/";
+                    string uri = Helper.GetServiceUrl();
                     // The endpoint is appended to the base address exactly as given. When it is
                     // null, the request is posted to the root.
                     if (endpoint != null)
                     {
-                        uri = "https://service.banner-hub.example/" + endpoint;
+                        uri = Helper.GetServiceUrl() + endpoint;
                     }
                     ClientRequestDTO clientRequestDTO = new ClientRequestDTO();
                     clientRequestDTO.ApiKey = Helper.GetApiKey();
@@ -99,7 +99,7 @@ namespace ZaltaLio.Desktop.BL
                 {
 
                     httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
-                    string uri = "https://service.banner-hub.example/addins/parameters/";
+                    string uri = Helper.GetServiceUrl() + Constants.ENDPOINT_APPPARAM;
                     ClientRequestDTO clientRequestDTO = new ClientRequestDTO();
                     clientRequestDTO.ApiKey = Helper.GetApiKey();
                     clientRequestDTO.UserName = mail;
@@ -147,7 +147,7 @@ namespace ZaltaLio.Desktop.BL
                 {
 
                     httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
-                    string uri = "https://service.banner-hub.example/addins/log";
+                    string uri = Helper.GetServiceUrl() + Constants.ENDPOINT_LOG;
                     ClientRequestDTO clientRequestDTO = new ClientRequestDTO();
                     clientRequestDTO.ApiKey = Helper.GetApiKey();
                     clientRequestDTO.UserName = mail;

@@ -59,7 +59,7 @@ namespace ZaltaLio.Desktop.UC
                 // min by default.
                 Task.Run(() => RunPeriodicGetSignature(TokenSource.Token));
             }
-            _sparkle = new Sparkle("https://updates.example/addins/versions/", _viewModel.ApiKey  , _viewModel.SharedViewModel);
+            _sparkle = new Sparkle(Helper.GetServiceUrl() + Constants.ENDPOINT_VERSION, _viewModel.ApiKey  , _viewModel.SharedViewModel);
             _sparkle.StartLoop(true, false, TimeSpan.FromHours(24));
         }
 

@@ -1,6 +1,10 @@
+using ZaltaLio.Desktop.BL;
 using ZaltaLio.Desktop.Utils;
 using ZaltaLio.Desktop.ViewModel;
+using NLog;
 using System;
+using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace ZaltaLio.Desktop.UC
@@ -10,6 +14,8 @@ namespace ZaltaLio.Desktop.UC
     /// </summary>
     public partial class UpdateClient : UserControl
     {
+        private static Logger logger = LogManager.GetCurrentClassLogger();
+
         /// <summary>
         /// The view model gives access to the window for resizing.
         /// </summary>
@@ -29,6 +35,19 @@ namespace ZaltaLio.Desktop.UC
             // The update prompt needs a 430-pixel-high window; the height is set again on every
             // activation.
             _viewModel.View.SetHeight(430);
+        }
+
+        private void BYes_Click(object sender, RoutedEventArgs e)
+        {
+            logger.Info("Téléchargement et installation de la mise à jour");
+            // Off the UI thread: the download and the signature check block until they end.
+            Task.Run(() => new InstallerManager().DownloadAndInstallSync());
+        }
+
+        private void BNo_Click(object sender, RoutedEventArgs e)
+        {
+            // Returns to a new sync screen, as the diagnostic screen's back button does.
+            _viewModel.Cc = new Sync(_viewModel);
         }
     }
 }

@@ -9,11 +9,12 @@ namespace ZaltaLio.Desktop.Utils
         // URLs
         public const string SERVICE_URL = "https://service.signature-hub.example/";
         /// <summary>
-        /// The log, version and parameter endpoints sit under SERVICE_URL; change them together.
+        /// The log, version and parameter endpoints, relative to the service address
+        /// (Helper.GetServiceUrl: SERVICE_URL, or the ServiceUrl value when it is set).
         /// </summary>
-        public const string ENDPOINT_LOG = "https://service.signature-hub.example/addins/log";
-        public const string ENDPOINT_VERSION = "https://service.signature-hub.example/addins/versions/";
-        public const string ENDPOINT_APPPARAM = "https://service.signature-hub.example/addins/parameters/";
+        public const string ENDPOINT_LOG = "addins/log";
+        public const string ENDPOINT_VERSION = "addins/versions/";
+        public const string ENDPOINT_APPPARAM = "addins/parameters/";
 
         // Registry
         public const string REGISTRY_PATH_ZALTALIO = @"Software\ZaltaLio";
@@ -36,6 +37,10 @@ namespace ZaltaLio.Desktop.Utils
         public const string REGISTRY_SIGNATURES_LIGHT_LIST = "ListOfLightSignatures";
         public const string REGISTRY_SYNCED = "Synced";
         public const string REGISTRY_SIGNATURE_FOLDER = "SignaturesFolder";
+        /// <summary>
+        /// Replaces SERVICE_URL when set, e.g. "http://127.0.0.1:8089/" for the stand-in service.
+        /// </summary>
+        public const string REGISTRY_SERVICEURL = "ServiceUrl";
 
         // Auto-update
         public const string REGISTRY_CHECKFORUPDATE = "CheckForUpdate";
@@ -43,6 +48,12 @@ namespace ZaltaLio.Desktop.Utils
         public const string REGISTRY_LASTCHECKTIME = "LastCheckTime";
         public const string REGISTRY_STARTONLOGON = "StartOnLogon";
         public const string REGISTRY_SKIPTHISVERSION = "SkipThisVersion";
+        /// <summary>
+        /// The publisher's DSA public key, as DSA.ToXmlString(false) writes it, beside the
+        /// program. The repository ships none, so no update installs until the publisher's key is
+        /// put there.
+        /// </summary>
+        public const string DSA_PUBLIC_KEY_FILE = "NetSparkle_DSA.pub";
 
         // Signature name
         public const string SIGNATURE_PREFIX = "Bmm-";

@@ -228,6 +228,16 @@ namespace ZaltaLio.Desktop.Utils
             };
         }
 
+        /// <summary>
+        /// Base address of every service call: the ServiceUrl value when it is set, else
+        /// Constants.SERVICE_URL.
+        /// </summary>
+        public static string GetServiceUrl()
+        {
+            var serviceUrl = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_SERVICEURL);
+            return string.IsNullOrEmpty(serviceUrl) ? Constants.SERVICE_URL : serviceUrl;
+        }
+
         public static bool GetDiagnosticMode()
         {
             // Any value other than "true" or "false", in any case, including a missing one, gives

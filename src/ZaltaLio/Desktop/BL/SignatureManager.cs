@@ -162,6 +162,9 @@ namespace ZaltaLio.Desktop.BL
                     // Replace signature
                     ProgressSleep(progress, 61, 80);
 
+                    // With several addresses, FileManager asks for each one's signatures at the
+                    // "endpoint" parameter, so the parameters go with the signatures.
+                    zaltaLioData.AppParams = bmmParams.AppParams;
                     fileManager.ReplaceSignature(progress, zaltaLioData, appParam.copyResponse);
                 }
                 else

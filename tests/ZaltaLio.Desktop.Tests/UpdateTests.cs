@@ -39,6 +39,9 @@ namespace ZaltaLio.Desktop.Tests
             // The check just recorded is recent, so the next one waits unless forced.
             Assert.False(sparkle.CheckForUpdate(false, Day));
             Assert.True(sparkle.CheckForUpdate(true, Day));
+            // A version that the user chose to skip is passed over.
+            RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_AUTOUPDATE, Constants.REGISTRY_SKIPTHISVERSION, "9.0.0", RegistryValueKind.String);
+            Assert.False(sparkle.CheckForUpdate(true, Day));
         }
 
         [Fact]

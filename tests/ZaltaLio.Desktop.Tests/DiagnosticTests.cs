@@ -31,5 +31,16 @@ namespace ZaltaLio.Desktop.Tests
             RegistryTools.WriteInRegistry(RegistryMode.LocalMachine, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_APIKEY, "machine-key", RegistryValueKind.String);
             Assert.Equal("machine-key", Helper.GetRegistryReport()["ApiKey"]);
         }
+
+        [Fact]
+        public void ValueExist_SearchesTheHiveOfItsMode_AndIsFalseForAMissingKey()
+        {
+            RegistryTools.WriteInRegistry(RegistryMode.LocalMachine, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_APIKEY, "machine-key", RegistryValueKind.String);
+
+            Assert.True(RegistryTools.ValueExist(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, "demo-key"));
+            Assert.False(RegistryTools.ValueExist(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, "machine-key"));
+            Assert.True(RegistryTools.ValueExist(RegistryMode.LocalMachine, Constants.REGISTRY_PATH_ZALTALIO, "machine-key"));
+            Assert.False(RegistryTools.ValueExist(RegistryMode.CurrentUser, @"Software\ZaltaLio\Missing", "demo-key"));
+        }
     }
 }

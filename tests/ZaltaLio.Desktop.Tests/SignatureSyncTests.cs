@@ -64,6 +64,23 @@ namespace ZaltaLio.Desktop.Tests
         }
 
         [Fact]
+        public async Task ReplyTemplateSentLater_KeepsTheMainSignatureThatTheLightListHeld()
+        {
+            var standard = Tenant.Users[Alice][0];
+            var templateLight = standard["TemplateLight"];
+            standard.Remove("TemplateLight");
+            await SyncAsync();
+            Assert.Equal("Bmm-Standard", Get(Constants.REGISTRY_SIGNATURES_LIGHT_LIST));
+
+            standard["TemplateLight"] = templateLight;
+            await SyncAsync();
+
+            Assert.True(File.Exists(SignaturePath("Bmm-Standard")));
+            Assert.True(File.Exists(Path.Combine(Folder, "Bmm-Standard", "logo.png")));
+            Assert.Equal("Bmm-Resp.-Standard", Get(Constants.REGISTRY_SIGNATURES_LIGHT_LIST));
+        }
+
+        [Fact]
         public async Task TwoAddresses_WriteTheSignaturesOfEach()
         {
             Set(Constants.REGISTRY_EMAIL, Alice + ";" + Bob);

@@ -368,7 +368,9 @@ namespace ZaltaLio.Desktop.BL
                         {
                             var part1 = text.Substring(0, text.IndexOf("<div class=\"BmmBanner\">"));
                             var part2 = text.Substring(text.IndexOf("<div class=\"BmmBanner\">"));
-                            part2 = part2.Substring(part2.IndexOf("</div>") + 6);
+                            // The banner goes just before </body> or at the end, so its own closing
+                            // tag is the last one, whatever divs it holds.
+                            part2 = part2.Substring(part2.LastIndexOf("</div>") + 6);
                             text = part1 + part2;
                             WriteSignature(text, fileName, encode);
                         }
@@ -382,8 +384,6 @@ namespace ZaltaLio.Desktop.BL
         /// </summary>
         /// <param name="managedSignatures">The managed signatures.</param>
         /// <param name="registryEntry">The registry entry.</param>
-        /// <exception cref="System.Exception">
-        /// </exception>
             public void ManageLocalSignatures(List<string> managedSignatures, string registryEntry)
         {
             //gestion des signatures obsolètes
@@ -405,7 +405,10 @@ namespace ZaltaLio.Desktop.BL
                     {
                         AppData = dirfirst;
                     }
-                    var signaturesToDelete = signaturesToClean.Except(managedSignatures).ToList(); ;
+                    // The light list holds the main name of a signature without a reply template;
+                    // a name that the main list, written just before, now holds is still in use.
+                    var inUse = registryEntry == Constants.REGISTRY_SIGNATURES_LIGHT_LIST ? RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_SIGNATURES_LIST).Split(';') : new string[0];
+                    var signaturesToDelete = signaturesToClean.Except(managedSignatures).Except(inUse).ToList(); ;
                     foreach (var signatureName in signaturesToDelete)
                     {
                         var pathImage = string.Format("{0}\\{1}", AppData, signatureName);
@@ -423,8 +426,9 @@ namespace ZaltaLio.Desktop.BL
                         }
                         catch (Exception ex)
                         {
+                            // Kept in the list, so the next sync tries again.
                             managedSignatures.Add(signatureName);
-                            throw new Exception(ex.ToString());
+                            logger.Error(ex, "Erreur lors de la suppression de la signature " + signatureName);
                         }
                     }
                     
@@ -469,7 +473,7 @@ namespace ZaltaLio.Desktop.BL
                 }
                 foreach (string entry in outlookVersions)
                 {
-                    var reg = Registry.CurrentUser.OpenSubKey(entry);
+                    using (var reg = Registry.CurrentUser.OpenSubKey(entry))
                     if (reg != null)
                     {
                         string[] accKeys = reg.GetSubKeyNames();
@@ -477,8 +481,8 @@ namespace ZaltaLio.Desktop.BL
                         // Sift through each account in the outlook entry
                         foreach (string strKey in accKeys)
                         {
-                            RegistryKey regKey = reg.OpenSubKey(strKey, true);
-                            if (regKey.GetValue("Account Name").Equals(account))
+                            using (RegistryKey regKey = reg.OpenSubKey(strKey, true))
+                            if (Equals(regKey.GetValue("Account Name"), account))
                             {
                                 regKey.SetValue("New Signature", defaultSignature);
                                 if (copyResponse)
@@ -494,8 +498,9 @@ namespace ZaltaLio.Desktop.BL
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error(ex, "Erreur lors de la définition de la signature par défaut dans le profil Outlook");
             }
         }
 
@@ -538,8 +543,11 @@ namespace ZaltaLio.Desktop.BL
                 }
                 return true;
             };
-            if (firstAction.BeginInvoke(null, null).AsyncWaitHandle.WaitOne(10000))
+            var invocation = firstAction.BeginInvoke(null, null);
+            if (invocation.AsyncWaitHandle.WaitOne(10000))
             {
+                // Throws here what the action threw, so no failure is logged as a success.
+                firstAction.EndInvoke(invocation);
                 logger.Info("Utilisation de l'API Word avec succès");
             }
             else

@@ -46,10 +46,12 @@ namespace ZaltaLio.Desktop.BL
                 fileName = fileName.Substring(0, lastIndex + 4);
                 string dwlPath = System.Environment.ExpandEnvironmentVariables("%temp%\\" + fileName);
 
-                WebClient myWebClient = new WebClient();
-                Uri dwlUri = new Uri(versionDTO.MsiLink);
-                // DownloadFile overwrites any file of the same name already in %temp%.
-                myWebClient.DownloadFile(dwlUri, dwlPath); //local
+                using (WebClient myWebClient = new WebClient())
+                {
+                    Uri dwlUri = new Uri(versionDTO.MsiLink);
+                    // DownloadFile overwrites any file of the same name already in %temp%.
+                    myWebClient.DownloadFile(dwlUri, dwlPath); //local
+                }
 
                 if (NetSparkleCheckAndInstall.CheckDSA(null, versionDTO, dwlPath))
                 {

@@ -115,7 +115,7 @@ namespace ZaltaLio.Desktop.BL
                         Helper.WriteLogMessage("Pas de signature affectée");
 
                         // Strict behavior = delete signature
-                        if (bmmParams.AppParams.Where(c => c.ParamName == "strictbehavior").FirstOrDefault().ParamValue == "true")
+                        if (bmmParams.AppParams.Where(c => c.ParamName == "strictbehavior").FirstOrDefault()?.ParamValue == "true")
                         {
                             fileManager.DeleteBanners();
                             fileManager.ManageLocalSignatures(new List<string>(), Constants.REGISTRY_SIGNATURES_LIST);
@@ -224,20 +224,21 @@ namespace ZaltaLio.Desktop.BL
                     // For specific users
                     else
                     {
-                        // Substring match on the raw parameter text, so one address inside another
-                        // also matches.
-                        if (appParam.userList.Contains(_mail))
+                        // Whole addresses of the list, so one address inside another does not match.
+                        if (appParam.userList.Split(new[] { ';', ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Contains(_mail))
                         {
                             installerManager.DownloadAndInstallSync();
                         }
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger.Error(ex, "Erreur lors de la récupération des paramètres");
             }
 
-            // Errors from the request, parameter parsing or the installer are swallowed here.
+            // Errors from the request, parameter parsing or the installer are logged here and not
+            // passed on.
             return infos;
         }
 

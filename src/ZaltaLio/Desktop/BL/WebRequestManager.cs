@@ -35,8 +35,8 @@ namespace ZaltaLio.Desktop.BL
         public async Task<ClientResultDTO> GetBoostBannerSignature(string mail, string endpoint = null)
         {
             // Callers get null on any failure: timeout, network error, bad JSON or a non-success
-            // status. The exception thrown for a non-success status is caught by this method's own
-            // catch, so it only skips deserialization.
+            // status. The exception thrown for a non-success status is caught and logged by this
+            // method's own catch, so it only skips deserialization.
             logger.Info("Récupération de la signature auprès du service ZaltaLio");
             ClientResultDTO infos = null;
             try
@@ -81,6 +81,7 @@ namespace ZaltaLio.Desktop.BL
             }
             catch (Exception ex)
             {
+                logger.Error(ex, "Erreur lors de l'appel Web Service");
             }
             return infos;
 
@@ -128,6 +129,7 @@ namespace ZaltaLio.Desktop.BL
             }
             catch (Exception ex)
             {
+                logger.Error(ex, "Erreur lors de l'appel Web Service");
             }
             return infos;
 

@@ -24,6 +24,7 @@ namespace ZaltaLio.Desktop.UC
         private SyncViewModel _viewModel = new SyncViewModel();
         private SignatureManager _signatureManager = new SignatureManager();
         private Sparkle _sparkle;
+        private int _syncRunning;
 
         public CancellationTokenSource TokenSource { get; set; }
 
@@ -38,8 +39,10 @@ namespace ZaltaLio.Desktop.UC
 
             _viewModel.SharedViewModel = sharedViewModel;
             // Registry values are re-read on every window activation, so changes made outside this
-            // screen show up.
+            // screen show up, while this screen is in the window.
             _viewModel.SharedViewModel.View.WindowActivated += Window_Activated;
+            Unloaded += (sender, e) => _viewModel.SharedViewModel.View.WindowActivated -= Window_Activated;
+            Loaded += (sender, e) => { _viewModel.SharedViewModel.View.WindowActivated -= Window_Activated; _viewModel.SharedViewModel.View.WindowActivated += Window_Activated; };
             this.DataContext = _viewModel;
 
             _viewModel.ErrorSync = "";
@@ -58,9 +61,12 @@ namespace ZaltaLio.Desktop.UC
                 // The first periodic sync comes 3 s plus the interval after start, e.g. 3 s + 180
                 // min by default.
                 Task.Run(() => RunPeriodicGetSignature(TokenSource.Token));
+                // One update loop for the program, started with the periodic sync, so a new sync
+                // screen starts no other. The field's key is only loaded on activation, so the
+                // key in force is read here.
+                _sparkle = new Sparkle(Helper.GetServiceUrl() + Constants.ENDPOINT_VERSION, Helper.GetApiKey(), _viewModel.SharedViewModel);
+                _sparkle.StartLoop(true, false, TimeSpan.FromHours(24));
             }
-            _sparkle = new Sparkle(Helper.GetServiceUrl() + Constants.ENDPOINT_VERSION, _viewModel.ApiKey  , _viewModel.SharedViewModel);
-            _sparkle.StartLoop(true, false, TimeSpan.FromHours(24));
         }
 
         private void Window_Activated(object sender, EventArgs e)
@@ -112,9 +118,9 @@ namespace ZaltaLio.Desktop.UC
             _viewModel.Icon = "";
             logger.Info("Synchronisation de la signature et gestion UI");
 
-            // A nonzero SaveProgress marks a sync in progress; this blocks overlapping runs until
-            // it is reset below.
-            if (_viewModel.SaveProgress != 0)
+            // One sync at a time, from the button or the periodic loop: the flag is taken at once,
+            // and a progress report that comes late cannot hold it.
+            if (Interlocked.CompareExchange(ref _syncRunning, 1, 0) != 0)
             {
                 return;
             }
@@ -130,7 +136,7 @@ namespace ZaltaLio.Desktop.UC
             _viewModel.Icon = Helper.GetIcon();
 
             _viewModel.SaveProgress = 0;
-
+            _syncRunning = 0;
         }
 
         private void TbEmail_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -25,9 +25,11 @@ namespace ZaltaLio.Desktop.UC
         {
             InitializeComponent();
             _viewModel = sharedViewModel;
-            // The handler stays attached to the window after this control is left, so every
-            // instance built keeps resizing the window on each activation.
+            // The handler is released when this control leaves the window, and taken again if it
+            // comes back, so a control that was left no longer resizes the window.
             _viewModel.View.WindowActivated += Window_Activated;
+            Unloaded += (sender, e) => _viewModel.View.WindowActivated -= Window_Activated;
+            Loaded += (sender, e) => { _viewModel.View.WindowActivated -= Window_Activated; _viewModel.View.WindowActivated += Window_Activated; };
         }
 
         private void Window_Activated(object sender, EventArgs e)

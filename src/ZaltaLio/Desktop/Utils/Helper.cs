@@ -249,18 +249,22 @@ namespace ZaltaLio.Desktop.Utils
         public static string ReadFromRtf(string filePath)
         {
             // The Windows Forms RichTextBox converts between RTF and plain text.
-            RichTextBox rtBox = new RichTextBox();
-            string contents = File.ReadAllText(filePath);
-            rtBox.Rtf = contents;
-            return rtBox.Text;
+            using (RichTextBox rtBox = new RichTextBox())
+            {
+                string contents = File.ReadAllText(filePath);
+                rtBox.Rtf = contents;
+                return rtBox.Text;
+            }
         }
 
         public static void WriteToRtfFile(string filePath, string content)
         {
-            RichTextBox rtBox = new RichTextBox();
-            rtBox.Text = content;
-            // Formatting is not kept; only the plain text is written back as RTF.
-            File.WriteAllText(filePath, rtBox.Rtf);
+            using (RichTextBox rtBox = new RichTextBox())
+            {
+                rtBox.Text = content;
+                // Formatting is not kept; only the plain text is written back as RTF.
+                File.WriteAllText(filePath, rtBox.Rtf);
+            }
         }
         public static Encoding GetEncoding(string filename)
         {

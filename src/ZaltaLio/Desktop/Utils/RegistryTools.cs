@@ -14,10 +14,14 @@ namespace ZaltaLio.Desktop.Utils
 
         internal static bool ValueExist(RegistryMode mode, string registryPath, string searchValue)
         {
-            // Always searches the local machine hive, whatever mode says, and throws if the key is
-            // missing.
-            using (var rk = Registry.LocalMachine.OpenSubKey(registryPath, false))
+            // Searches the hive that mode names, the machine's in its 64-bit view on 64-bit Windows
+            // as ReadFromRegistry does; a missing key gives false.
+            var baseRegistryKey = mode == RegistryMode.CurrentUser ? Registry.CurrentUser
+                : RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32);
+            using (var rk = baseRegistryKey.OpenSubKey(registryPath, false))
             {
+                if (rk == null)
+                    return false;
                 foreach (var keyName in rk.GetValueNames())
                 {
                     try

@@ -55,7 +55,7 @@ namespace ZaltaLio.Desktop.BL
                 // the user.
                 Helper.WriteLogMessage("");
 
-                // Pr0gress
+                // Progress
                 ProgressSleep(progress, 0, 20);
 
                 // Api key check
@@ -70,7 +70,7 @@ namespace ZaltaLio.Desktop.BL
                         await webRequestManager.PostLog(new Exception("Clé de sécurité non définie !"), _mail);
                     }
 
-                    // Pr0gress
+                    // Progress
                     ProgressSleep(progress, 81, 100);
                     return;
                 }
@@ -95,7 +95,7 @@ namespace ZaltaLio.Desktop.BL
                             await webRequestManager.PostLog(new Exception("Adresse eMail vide !"), _mail);
                         }
 
-                        // Pr0gress
+                        // Progress
                         ProgressSleep(progress, 81, 100);
                         return;
                     }
@@ -103,7 +103,7 @@ namespace ZaltaLio.Desktop.BL
                     // Set mandatory keys (autoupdate and tenantId) 
                     Helper.SetMandatoryKeys();
 
-                    // Pr0gress
+                    // Progress
                     ProgressSleep(progress, 21, 40);
 
                     // Get signature from service
@@ -127,12 +127,12 @@ namespace ZaltaLio.Desktop.BL
                             await webRequestManager.PostLog(new Exception("Pas de signature affectée"), _mail);
                         }
 
-                        // Pr0gress
+                        // Progress
                         ProgressSleep(progress, 81, 100);
                         return;
                     }
 
-                    // Pr0gress
+                    // Progress
                     ProgressSleep(progress, 41, 60);
 
                     // Banner mode replaces the signature step: when "banner" is true only banners
@@ -143,7 +143,7 @@ namespace ZaltaLio.Desktop.BL
                         // and yields false for null.
                         if (Convert.ToBoolean(bmmParams.AppParams.Where(p => p.ParamName.ToLower().Equals("banner")).FirstOrDefault().ParamValue))
                         {
-                            // Pr0gress
+                            // Progress
                             ProgressSleep(progress, 61, 80);
 
                             fileManager.DeleteBanners();
@@ -154,7 +154,7 @@ namespace ZaltaLio.Desktop.BL
                                 fileManager.ReplaceBanners(zaltaLioData.Signatures[0].Template, appParam.copyResponse);
                             }
 
-                            // Pr0gress
+                            // Progress
                             ProgressSleep(progress, 81, 100);
                             return;
                         }
@@ -173,7 +173,7 @@ namespace ZaltaLio.Desktop.BL
                     Helper.WriteLogMessage("Erreur de sécurité");
                 }
 
-                // Pr0gress
+                // Progress
                 ProgressSleep(progress, 81, 100);
             }
             catch (Exception ex)
@@ -190,7 +190,7 @@ namespace ZaltaLio.Desktop.BL
                     await webRequestManager.PostLog(ex, _mail);
                 }
 
-                // Pr0gress
+                // Progress
                 ProgressSleep(progress, 81, 100);
             }
         }

@@ -305,7 +305,7 @@ namespace ZaltaLio.Desktop.BL
                             RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_TTL, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
                             break;
                         // Diagnostic mode
-                        case Constants.PARAM_DIGNOSTICMODE:
+                        case Constants.PARAM_DIAGNOSTICMODE:
                             RegistryTools.WriteInRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_DIAGNOSTICMODE, param.ParamValue, Microsoft.Win32.RegistryValueKind.String);
                             break;
                         // Mode

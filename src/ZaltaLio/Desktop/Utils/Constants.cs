@@ -91,7 +91,7 @@ namespace ZaltaLio.Desktop.Utils
 
         public const string PARAM_AUTOUPDATE = "autoupdate";
         public const string PARAM_TTL = "ttl";
-        public const string PARAM_DIGNOSTICMODE = "diagnosticmode";
+        public const string PARAM_DIAGNOSTICMODE = "diagnosticmode";
         public const string PARAM_MODE = "mode";
         public const string PARAM_FORCEUPDATE = "forceupdate";
         public const string PARAM_COPYRESPONSE = "copyresponse";

@@ -263,8 +263,8 @@ namespace ZaltaLio.Desktop.BL
         {
             // Without a "forcedbregistryupdate" parameter the registry is updated by default.
             bool updateRegistry = true;
-            var fucf = bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault();
-            if (fucf != null)
+            var registryUpdateParam = bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault();
+            if (registryUpdateParam != null)
             {
                 updateRegistry = Convert.ToBoolean(bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault().ParamValue);
             }

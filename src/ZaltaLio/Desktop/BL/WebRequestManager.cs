@@ -44,7 +44,7 @@ namespace ZaltaLio.Desktop.BL
                 using (HttpClient httpClient = new HttpClient())
                 {
 
-                    httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
+                    httpClient.Timeout = new TimeSpan(0, 0, 0, Constants.TIMEOUT);
                     string uri = Helper.GetServiceUrl();
                     // The endpoint is appended to the base address exactly as given. When it is
                     // null, the request is posted to the root.
@@ -99,7 +99,7 @@ namespace ZaltaLio.Desktop.BL
                 using (HttpClient httpClient = new HttpClient())
                 {
 
-                    httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
+                    httpClient.Timeout = new TimeSpan(0, 0, 0, Constants.TIMEOUT);
                     string uri = Helper.GetServiceUrl() + Constants.ENDPOINT_APPPARAM;
                     ClientRequestDTO clientRequestDTO = new ClientRequestDTO();
                     clientRequestDTO.ApiKey = Helper.GetApiKey();
@@ -148,7 +148,7 @@ namespace ZaltaLio.Desktop.BL
                 using (HttpClient httpClient = new HttpClient())
                 {
 
-                    httpClient.Timeout = new TimeSpan(0, 0, 0, 20);
+                    httpClient.Timeout = new TimeSpan(0, 0, 0, Constants.TIMEOUT);
                     string uri = Helper.GetServiceUrl() + Constants.ENDPOINT_LOG;
                     ClientRequestDTO clientRequestDTO = new ClientRequestDTO();
                     clientRequestDTO.ApiKey = Helper.GetApiKey();

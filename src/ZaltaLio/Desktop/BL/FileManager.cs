@@ -11,7 +11,6 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 using NLog;
 using Application = Microsoft.Office.Interop.Word.Application;
-using L = System.DirectoryServices.AccountManagement;
 
 namespace ZaltaLio.Desktop.BL
 {
@@ -87,8 +86,7 @@ namespace ZaltaLio.Desktop.BL
                 AppData = dir;
             }
             logger.Info("Ecriture des images dans le dossier : " + AppData);
-            var safeName = name;
-            string imageFolder = string.Format("{0}\\{1}", AppData, safeName);
+            string imageFolder = string.Format("{0}\\{1}", AppData, name);
             if (!Directory.Exists(imageFolder))
             {
                 Directory.CreateDirectory(imageFolder);
@@ -107,7 +105,7 @@ namespace ZaltaLio.Desktop.BL
                             logger.Warn("Nom d'image invalide ignoré - " + image.Name);
                             continue;
                         }
-                        string newImageSrc = string.Format("{0}/{1}", safeName, image.Name);
+                        string newImageSrc = string.Format("{0}/{1}", name, image.Name);
                         myClient.DownloadFile(image.Uri, destinationFile);
                         template = template.Replace(image.Uri.AbsoluteUri, newImageSrc);
                     }
@@ -408,7 +406,7 @@ namespace ZaltaLio.Desktop.BL
                     // The light list holds the main name of a signature without a reply template;
                     // a name that the main list, written just before, now holds is still in use.
                     var inUse = registryEntry == Constants.REGISTRY_SIGNATURES_LIGHT_LIST ? RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, Constants.REGISTRY_PATH_ZALTALIO, Constants.REGISTRY_SIGNATURES_LIST).Split(';') : new string[0];
-                    var signaturesToDelete = signaturesToClean.Except(managedSignatures).Except(inUse).ToList(); ;
+                    var signaturesToDelete = signaturesToClean.Except(managedSignatures).Except(inUse).ToList();
                     foreach (var signatureName in signaturesToDelete)
                     {
                         var pathImage = string.Format("{0}\\{1}", AppData, signatureName);

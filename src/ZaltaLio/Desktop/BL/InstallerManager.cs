@@ -33,9 +33,7 @@ namespace ZaltaLio.Desktop.BL
         /// </summary>
         public void DownloadAndInstallSync()
         {
-            VersionDTO versionDTO = new VersionDTO();
-
-            if (IsUpdateRequired(out versionDTO))
+            if (IsUpdateRequired(out VersionDTO versionDTO))
             {
                 // The file name is the last segment of MsiLink, cut just after ".msi" so any
                 // trailing query is dropped. For example, ".../a1/setup.msi?x=1" gives

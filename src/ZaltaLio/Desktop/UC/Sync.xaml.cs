@@ -127,7 +127,6 @@ namespace ZaltaLio.Desktop.UC
 
             // Progress<T> posts its callbacks to the context captured when it is created here.
             var progress = new Progress<int>(i => { _viewModel.SaveProgress = i; });
-            var errorSync = new Progress<string>(i => { _viewModel.ErrorSync = i; });
 
             await Task.Run(() => _signatureManager.ManageSignature(progress));
             _viewModel.LastSync = Helper.GetLastSyncMessage();

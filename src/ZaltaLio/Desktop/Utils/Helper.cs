@@ -174,8 +174,7 @@ namespace ZaltaLio.Desktop.Utils
                 // Non-Exchange accounts give a null Exchange user and go to the directory lookup.
                 if (exchangeUser != null && !string.IsNullOrEmpty(exchangeUser.PrimarySmtpAddress))
                 {
-                    var trimmed = exchangeUser.PrimarySmtpAddress;
-                    return trimmed;
+                    return exchangeUser.PrimarySmtpAddress;
                 }
             }
             catch

@@ -38,8 +38,8 @@ namespace ZaltaLio.Desktop.BL
                 // The file name is the last segment of MsiLink, cut just after ".msi" so any
                 // trailing query is dropped. For example, ".../a1/setup.msi?x=1" gives
                 // "setup.msi".
-                string[] pathGuids = versionDTO.MsiLink.Split('/');
-                string fileName = pathGuids[pathGuids.Length - 1];
+                string[] pathSegments = versionDTO.MsiLink.Split('/');
+                string fileName = pathSegments[pathSegments.Length - 1];
                 int lastIndex = fileName.IndexOf(".msi");
                 fileName = fileName.Substring(0, lastIndex + 4);
                 string dwlPath = System.Environment.ExpandEnvironmentVariables("%temp%\\" + fileName);

@@ -24,7 +24,7 @@ namespace ZaltaLio.Desktop.Update
         {
             InitializeComponent();
             this._viewModel = viewModel;
-            this.IsVisibleChanged += this.MainWindow_IsVisibleChanged;
+            this.IsVisibleChanged += this.UpdateWindow_IsVisibleChanged;
         }
         #endregion Constructors
         #region Private methods
@@ -76,7 +76,7 @@ namespace ZaltaLio.Desktop.Update
         /// The fade direction follows the new visibility: opacity goes from 0 to 1 over 2 seconds
         /// when the window is shown, and from 1 to 0 when it is hidden.
         /// </summary>
-        private void MainWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void UpdateWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             var visibilityAnimation = new DoubleAnimation
             {

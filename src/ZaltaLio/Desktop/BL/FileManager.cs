@@ -75,18 +75,18 @@ namespace ZaltaLio.Desktop.BL
         {
             logger.Info("Gestion des images");
             var images = Helper.ParseImages(template);
-            var AppData = string.Empty;
+            var signaturesFolder = string.Empty;
             var dir = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, "Software\\ZaltaLio", "SignaturesFolder");
             if (string.IsNullOrEmpty(dir))
             {
-                AppData = this.AppData + "\\\\Microsoft\\Signatures";
+                signaturesFolder = this.AppData + "\\\\Microsoft\\Signatures";
             }
             else
             {
-                AppData = dir;
+                signaturesFolder = dir;
             }
-            logger.Info("Ecriture des images dans le dossier : " + AppData);
-            string imageFolder = string.Format("{0}\\{1}", AppData, name);
+            logger.Info("Ecriture des images dans le dossier : " + signaturesFolder);
+            string imageFolder = string.Format("{0}\\{1}", signaturesFolder, name);
             if (!Directory.Exists(imageFolder))
             {
                 Directory.CreateDirectory(imageFolder);
@@ -259,18 +259,18 @@ namespace ZaltaLio.Desktop.BL
         /// <param name="bannerText">The banner text.</param>
         public void ReplaceBanners(string bannerText, bool copyResponse)
         {
-            var AppData = string.Empty;
+            var signaturesFolder = string.Empty;
             var dir = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, "Software\\ZaltaLio", "SignaturesFolder");
             if (string.IsNullOrEmpty(dir))
             {
-                AppData = this.AppData + "\\\\Microsoft\\Signatures\\";
+                signaturesFolder = this.AppData + "\\\\Microsoft\\Signatures\\";
             }
             else
             {
-                AppData = dir+"\\";
+                signaturesFolder = dir+"\\";
             }
-            var dirInfo = new DirectoryInfo(AppData);
-            if (!Directory.Exists(AppData) || dirInfo.GetFiles().Count() == 0)
+            var dirInfo = new DirectoryInfo(signaturesFolder);
+            if (!Directory.Exists(signaturesFolder) || dirInfo.GetFiles().Count() == 0)
             {
                 if (bannerText != null)
                 {
@@ -334,19 +334,19 @@ namespace ZaltaLio.Desktop.BL
         /// </summary>
         public void DeleteBanners()
         {
-            var AppData = string.Empty;
+            var signaturesFolder = string.Empty;
             var dir = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, "Software\\ZaltaLio", "SignaturesFolder");
             if (string.IsNullOrEmpty(dir))
             {
-                AppData = this.AppData + "\\\\Microsoft\\Signatures\\";
+                signaturesFolder = this.AppData + "\\\\Microsoft\\Signatures\\";
             }
             else
             {
-                AppData = dir+"\\";
+                signaturesFolder = dir+"\\";
             }
-            if (Directory.Exists(AppData))
+            if (Directory.Exists(signaturesFolder))
             {
-                var dirInfo = new DirectoryInfo(AppData);
+                var dirInfo = new DirectoryInfo(signaturesFolder);
                 foreach (var file in dirInfo.GetFiles())
                 {
                     if (file.Name.Contains("Bmm-Sign.htm"))
@@ -393,15 +393,15 @@ namespace ZaltaLio.Desktop.BL
                 var signaturesToClean = signatures.Split(';').Where(x => !string.IsNullOrEmpty(x)).ToList();
                 if (signaturesToClean != null && signaturesToClean.Count > 0)
                 {
-                    var AppData = string.Empty;
-                    var dirfirst = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, "Software\\ZaltaLio", "SignaturesFolder");
-                    if (string.IsNullOrEmpty(dirfirst))
+                    var signaturesFolder = string.Empty;
+                    var dir = RegistryTools.ReadFromRegistry(RegistryMode.CurrentUser, "Software\\ZaltaLio", "SignaturesFolder");
+                    if (string.IsNullOrEmpty(dir))
                     {
-                        AppData = this.AppData + "\\\\Microsoft\\Signatures";
+                        signaturesFolder = this.AppData + "\\\\Microsoft\\Signatures";
                     }
                     else
                     {
-                        AppData = dirfirst;
+                        signaturesFolder = dir;
                     }
                     // The light list holds the main name of a signature without a reply template;
                     // a name that the main list, written just before, now holds is still in use.
@@ -409,8 +409,8 @@ namespace ZaltaLio.Desktop.BL
                     var signaturesToDelete = signaturesToClean.Except(managedSignatures).Except(inUse).ToList();
                     foreach (var signatureName in signaturesToDelete)
                     {
-                        var pathImage = string.Format("{0}\\{1}", AppData, signatureName);
-                        var pathMail = string.Format("{0}\\{1}.htm", AppData, signatureName);
+                        var pathImage = string.Format("{0}\\{1}", signaturesFolder, signatureName);
+                        var pathMail = string.Format("{0}\\{1}.htm", signaturesFolder, signatureName);
                         try
                         {
                             if (File.Exists(pathMail))

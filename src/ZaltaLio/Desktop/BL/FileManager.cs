@@ -532,7 +532,7 @@ namespace ZaltaLio.Desktop.BL
                 logger.Info("Utilisation de l'API Word");
                 wApp = (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(
         Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
-				Func<Boolean> firstAction = () =>
+				Func<Boolean> setWordSignatures = () =>
             {
                 wApp.Application.EmailOptions.EmailSignature.NewMessageSignature = defaultSignature;
                 if (copyResponse)
@@ -541,11 +541,11 @@ namespace ZaltaLio.Desktop.BL
                 }
                 return true;
             };
-            var invocation = firstAction.BeginInvoke(null, null);
+            var invocation = setWordSignatures.BeginInvoke(null, null);
             if (invocation.AsyncWaitHandle.WaitOne(10000))
             {
                 // Throws here what the action threw, so no failure is logged as a success.
-                firstAction.EndInvoke(invocation);
+                setWordSignatures.EndInvoke(invocation);
                 logger.Info("Utilisation de l'API Word avec succès");
             }
             else

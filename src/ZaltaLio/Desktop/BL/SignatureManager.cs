@@ -266,7 +266,7 @@ namespace ZaltaLio.Desktop.BL
             var registryUpdateParam = bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault();
             if (registryUpdateParam != null)
             {
-                updateRegistry = Convert.ToBoolean(bmmInfos.AppParams.Where(c => c.ParamName == "forcedbregistryupdate").FirstOrDefault().ParamValue);
+                updateRegistry = Convert.ToBoolean(registryUpdateParam.ParamValue);
             }
             if (updateRegistry)
             {
